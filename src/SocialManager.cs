@@ -60,7 +60,7 @@ public class SocialManager : MonoBehaviour
 			FacebookManager.graphRequestCompletedEvent += EvANDROID_FacebookGraphRequestCompleted;
 			FacebookManager.graphRequestFailedEvent += EvANDROID_FacebookGraphRequestFailed;
 			FacebookManager.reauthorizationFailedEvent += EvANDROID_FacebookReauthorizationFailed;
-			// Android Twitter Plugin - PIt31
+			// Android Twitter Plugin - Prime31
 			TwitterManager.loginSucceededEvent += EvAndroid_TwitterLogged;
 			TwitterManager.loginFailedEvent += EvAndroid_TwitterLoginFailed;
 			TwitterManager.requestDidFinishEvent += EvAndroid_TwitterSucceededEvent;
@@ -100,7 +100,7 @@ public class SocialManager : MonoBehaviour
 			FacebookManager.graphRequestCompletedEvent -= EvANDROID_FacebookGraphRequestCompleted;
 			FacebookManager.graphRequestFailedEvent -= EvANDROID_FacebookGraphRequestFailed;
 			FacebookManager.reauthorizationFailedEvent -= EvANDROID_FacebookReauthorizationFailed;
-			// Android Twitter Plugin - PIt31
+			// Android Twitter Plugin - Prime31
 			TwitterManager.loginSucceededEvent -= EvAndroid_TwitterLogged;
 			TwitterManager.loginFailedEvent -= EvAndroid_TwitterLoginFailed;
 			TwitterManager.requestDidFinishEvent -= EvAndroid_TwitterSucceededEvent;
